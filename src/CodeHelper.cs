@@ -251,7 +251,7 @@ namespace BelleTia
                 // left unchanged.
                 if (we.Status == WebExceptionStatus.ProtocolError)
                 {
-                    strErrorMessage = m_dashboard.getTextDelegate("error_generic");
+                    strErrorMessage = m_dashboard.getText("error_generic");
                     strErrorMessage += ((HttpWebResponse)we.Response).StatusCode;
                 }
                 return false;
