@@ -58,7 +58,7 @@ namespace BelleTia
             }
             if (success != 0)
             {
-                m_dashboard.progressBarFW.Visible = false;
+                m_dashboard.Invoke(new Action(() => { m_dashboard.progressBarFW.Visible = false; }));
                 display((int)Dashboard.UPDATER_STATUS.ERROR_FFU);
             }
         }

@@ -34,9 +34,15 @@ namespace BelleTia
                 writeToFile = new StreamWriter(logFileName);
             else
                 writeToFile = File.AppendText(logFileName);
-            writeToFile.WriteLine("Data Time:" + DateTime.Now);
-            writeToFile.WriteLine(data);
-            writeToFile.Close();
+            try
+            {
+                writeToFile.WriteLine("Data Time:" + DateTime.Now);
+                writeToFile.WriteLine(data);
+            }
+            finally
+            {
+                writeToFile.Close();
+            }
         }
     }
 }

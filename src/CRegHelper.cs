@@ -60,6 +60,7 @@ namespace BelleTia
                 if (rkSubKey == null)
                 {
                     rkSubKey = rkMachine.CreateSubKey("SelleTor");
+                    rkMachine.Close();
                     if (rkSubKey != null)
                     {
                         rkMachine = rkSubKey.CreateSubKey(RegSSDUpdaterName);
@@ -73,6 +74,7 @@ namespace BelleTia
                 }
                 else
                 {
+                    rkMachine.Close();
                     rkMachine = rkSubKey.OpenSubKey(RegSSDUpdaterName);
                     if (rkMachine == null)
                     {
@@ -212,7 +214,8 @@ namespace BelleTia
                 // returned by CreateSubKey is not used.
                 rk = Registry.CurrentUser.OpenSubKey("Software", true).OpenSubKey("Microsoft", true).OpenSubKey("Windows", true)
                     .OpenSubKey("CurrentVersion", true);
-                rk.CreateSubKey("RunOnce");
+                rk.CreateSubKey("RunOnce").Close();
+                rk.Close();
                 rk = Registry.CurrentUser.OpenSubKey("Software", true).OpenSubKey("Microsoft", true).OpenSubKey("Windows", true)
                     .OpenSubKey("CurrentVersion", true).OpenSubKey("RunOnce", true);
             }
@@ -371,6 +374,7 @@ namespace BelleTia
             // cannot tell the two apart.
             if (objreg == null)
             {
+                rk.Close();
                 return strValue;
             }
             else
@@ -400,6 +404,7 @@ namespace BelleTia
             object objreg = rk.GetValue(name);
             if (objreg == null)
             {
+                rk.Close();
                 return strValue;
             }
             else
@@ -435,6 +440,7 @@ namespace BelleTia
 
             if (objreg == null)
             {
+                rk.Close();
                 return nValue;
             }
             else
@@ -471,6 +477,7 @@ namespace BelleTia
 
             if (objreg == null)
             {
+                rk.Close();
                 return false;
             }
             else
@@ -520,6 +527,7 @@ namespace BelleTia
 
                 if (objreg == null)
                 {
+                    rk.Close();
                     return (nValue);
                 }
                 else
@@ -680,9 +688,11 @@ namespace BelleTia
                     // text, in registry enumeration order, or an empty string.
                     if (index.Contains(name))
                     {
+                        rk.Close();
                         return index;
                     }
                 }
+                rk.Close();
             }
             catch (Exception e)
             {

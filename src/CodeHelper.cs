@@ -61,7 +61,8 @@ namespace BelleTia
                 // matches.
                 if (res.EndsWith(strName))
                 {
-                    output = new StreamReader(assembly.GetManifestResourceStream(res)).ReadToEnd();
+                    using (StreamReader reader = new StreamReader(assembly.GetManifestResourceStream(res)))
+                        output = reader.ReadToEnd();
                     break;
                 }
             }
@@ -112,13 +113,18 @@ namespace BelleTia
                     int numBytes;
 
                     // Copies the resource in 4096-byte blocks until Read returns 0.
-                    while ((numBytes = input.Read(bytes, 0, size)) > 0)
+                    try
                     {
-                        streamToOutput.Write(bytes, 0, numBytes);
+                        while ((numBytes = input.Read(bytes, 0, size)) > 0)
+                        {
+                            streamToOutput.Write(bytes, 0, numBytes);
+                        }
                     }
-
-                    streamToOutput.Close();
-                    input.Close();
+                    finally
+                    {
+                        streamToOutput.Close();
+                        input.Close();
+                    }
 
                     return true;
                 }
@@ -222,6 +228,7 @@ namespace BelleTia
                 process.WaitForExit();
             }
 
+            process.Dispose();
             return ret;
         }
 

@@ -38,8 +38,11 @@ namespace BelleTia.Tests
                 Dashboard dashboard = session.Start();
                 File.WriteAllText(session.ImagePath(dashboard), "");
 
+                // The failure arrives on the update's worker thread; a control changed there now throws.
+                Control.CheckForIllegalCrossThreadCalls = true;
                 dashboard.butAction.PerformClick();
                 Session.PumpUntil(() => dashboard.butAction.Visible);
+                Control.CheckForIllegalCrossThreadCalls = false;
 
                 Assert.Equal("SelleTor SSD Firmware Update Failed", dashboard.boldMessage.Text);
                 Assert.Equal("OK", dashboard.butAction.Text);
