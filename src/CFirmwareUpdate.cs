@@ -45,18 +45,18 @@ namespace BelleTia
 
         public void proceedFromFileThread()
         {
-            int success = 0;
+            int result = 0;
             try
             {
-                // A nonzero return is treated as failure. If the call throws, success stays 0, so
+                // A nonzero return is treated as failure. If the call throws, result stays 0, so
                 // only the error display from the catch block is shown.
-                success = m_dashboard.getSanMiddleInstance().UpdateFirmwareInWindows(m_manual_fluf_file, new NativeMethods.ExProgressCallback(updateProgressFromFile));
+                result = m_dashboard.getSanMiddleInstance().UpdateFirmwareInWindows(m_manual_fluf_file, new NativeMethods.ExProgressCallback(updateProgressFromFile));
             }
             catch (Exception)
             {
                 display((int)Dashboard.UPDATER_STATUS.ERROR_FFU);
             }
-            if (success != 0)
+            if (result != 0)
             {
                 m_dashboard.Invoke(new Action(() => { m_dashboard.progressBarFW.Visible = false; }));
                 display((int)Dashboard.UPDATER_STATUS.ERROR_FFU);
