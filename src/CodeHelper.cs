@@ -108,7 +108,7 @@ namespace BelleTia
                     Stream input = assembly.GetManifestResourceStream(res);
 
                     const int size = 4096;
-                    byte[] bytes = new byte[4096];
+                    byte[] bytes = new byte[size];
 
                     int numBytes;
 
@@ -134,10 +134,6 @@ namespace BelleTia
 
         public void extractResources()
         {
-            string strOutputDirectory;
-
-            strOutputDirectory = m_dashboard.getRegHelperInstance().GetOutputDirectory();
-
             string strInstallDirectory;
             strInstallDirectory = m_dashboard.getRegHelperInstance().GetInstallDirectory();
 
