@@ -21,14 +21,9 @@ namespace BelleTia
         /// </summary>
         public void show(Dashboard.UPDATER_STATUS ret)
         {
-            string strLabel;
-
-            strLabel = getMainMessage(ret);
-            m_dashboard.mainMessage.Text = strLabel;
-            strLabel = getBoldMessage(ret);
-            m_dashboard.boldMessage.Text = strLabel;
-            strLabel = getContinueMessage(ret);
-            m_dashboard.continueMessage.Text = strLabel;
+            m_dashboard.mainMessage.Text = getMainMessage(ret);
+            m_dashboard.boldMessage.Text = getBoldMessage(ret);
+            m_dashboard.continueMessage.Text = getContinueMessage(ret);
 
             m_dashboard.mainMessage.Visible = true;
             m_dashboard.boldMessage.Visible = true;
