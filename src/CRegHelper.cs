@@ -173,7 +173,7 @@ namespace BelleTia
         /// </summary>
         public string getRegRunOnceKey()
         {
-            string getRegRunOnceKey = "";
+            string strValue = "";
             
             string strProcessPath = "\"" + GetValueKey(RegInstallFolder) + RegApplicationApp + "\"";
 
@@ -183,19 +183,19 @@ namespace BelleTia
                 .OpenSubKey("CurrentVersion", true).OpenSubKey("RunOnce", true);
             if (rk == null)
             {
-                return getRegRunOnceKey;
+                return strValue;
             }
 
             object objreg = rk.GetValue(RegApplicationUI);
 
             if (objreg != null)
             {
-                getRegRunOnceKey = objreg.ToString();
+                strValue = objreg.ToString();
             }
 
             rk.Close();
 
-            return getRegRunOnceKey;
+            return strValue;
         }
 
         /// <summary>
@@ -682,14 +682,14 @@ namespace BelleTia
 
                 string[] arrayValues = rk.GetValueNames();
 
-                foreach (string index in arrayValues)
+                foreach (string valueName in arrayValues)
                 {
                     // Substring match on value names: returns the first one that contains the
                     // text, in registry enumeration order, or an empty string.
-                    if (index.Contains(name))
+                    if (valueName.Contains(name))
                     {
                         rk.Close();
-                        return index;
+                        return valueName;
                     }
                 }
                 rk.Close();
