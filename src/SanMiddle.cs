@@ -84,7 +84,7 @@ namespace BelleTia
 
         public int GetHealthStatus()
         {
-            return (int)NativeMethods.GetHealthStatus();
+            return NativeMethods.GetHealthStatus();
         }
 
         public double GetTemperature()
