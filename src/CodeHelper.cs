@@ -237,8 +237,7 @@ namespace BelleTia
         public bool IsConnectionAvailable(string strURL, ref string strErrorMessage)
         {
             Uri my_Uri = new Uri(strURL);
-            WebRequest request = null;
-            request = WebRequest.Create(my_Uri);
+            WebRequest request = WebRequest.Create(my_Uri);
             WebResponse response = null;
 
             request.Timeout = 10000;    // 10 seconds
